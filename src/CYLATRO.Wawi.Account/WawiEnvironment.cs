@@ -87,7 +87,7 @@ namespace CYLATRO.Wawi.Account
 
 			if (showTechPreview)
 			{
-				var fileUri = new Uri("CYLATRO.UserInterface.TechPreviewIcon.xaml");
+				var fileUri = new Uri("CYLATRO.UserInterface.TechPreviewIcon.xaml", UriKind.Relative);
 				this.resourceService.RemoveResource(fileUri);
 				this.resourceService.AddResource(fileUri);
 			}

@@ -14,7 +14,7 @@ internal sealed class AccountEventAggregatorProfile : EventAggregatorProfileBase
         yield return CreatePipeline<UserAccountController>()
             .Receive<UserLoggedIn>((instance, message) => () => instance.HandleCurrentUserAccountChanged(message));
 
-        yield return CreatePipeline<UserAccountService>()
+        yield return CreatePipeline<WawiEnvironment>()
             .Receive<GlobalSettingsChanged>((instance, message) => () => instance.HandleGlobalSettingsChanged(message));
     }
 }

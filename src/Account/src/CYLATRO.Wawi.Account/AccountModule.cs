@@ -4,6 +4,7 @@ using CYLATRO.Infrastructure.Ioc;
 using CYLATRO.Infrastructure.Modularity;
 using CYLATRO.Wawi.Account.Domain;
 using CYLATRO.Wawi.Contracts.Account;
+using CYLATRO.Wawi.Contracts.Environment;
 
 namespace CYLATRO.Wawi.Account;
 
@@ -35,6 +36,7 @@ public sealed class AccountModule : IModule
         registrar.RegisterType<UserAccountDomainService>();
         registrar.RegisterTypeInstance<IUserSettingsService, UserSettings.UserSettingsService>(true);
         registrar.RegisterTypeInstance<IUserAccountService, UserAccountService>(true);
+        registrar.RegisterTypeInstance<IWawiEnvironment, WawiEnvironment>(true);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -54,7 +54,7 @@ namespace CYLATRO.Wawi.Account
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private Task LoadGlobalSettings()
 		{
-			return Task.Run(new Action(LoadGlobalSettingsAsync));
+			return Task.Run(LoadGlobalSettingsAsync);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -62,13 +62,13 @@ namespace CYLATRO.Wawi.Account
 		{
 			lock (this.globalSettingLockObject)
 			{
-				ApplyUseBackDrops(globalSettings.FirstOrDefault((GlobalSettingDto setting) => setting.GlobalSettingKey.SettingName == "UseBackDrops"));
+				ApplyUseBackDrops(globalSettings.FirstOrDefault(setting => setting.GlobalSettingKey.SettingName == "UseBackDrops"));
 
-				ApplyAutoUpdateInterval(globalSettings.FirstOrDefault((GlobalSettingDto setting) => setting.GlobalSettingKey.SettingName == "AutoUpdatePluginInternal"));
+				ApplyAutoUpdateInterval(globalSettings.FirstOrDefault(setting => setting.GlobalSettingKey.SettingName == "AutoUpdatePluginInternal"));
 
-				ApplyIconSize(globalSettings.FirstOrDefault((GlobalSettingDto setting) => setting.GlobalSettingKey.SettingName == "IconSizeIntKey"));
+				ApplyIconSize(globalSettings.FirstOrDefault(setting => setting.GlobalSettingKey.SettingName == "IconSizeIntKey"));
 
-				ApplyTechPreviewIcon(globalSettings.FirstOrDefault((GlobalSettingDto setting) => setting.GlobalSettingKey.SettingName == "IsTechPreview"));
+				ApplyTechPreviewIcon(globalSettings.FirstOrDefault(setting => setting.GlobalSettingKey.SettingName == "IsTechPreview"));
 
 				ApplyTrackingSettings(globalSettings);
 			}
@@ -77,13 +77,12 @@ namespace CYLATRO.Wawi.Account
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ApplyTechPreviewIcon(GlobalSettingDto globalSettingDto)
 		{
-			var showTechPreview = false;
 			if (globalSettingDto == null)
 			{
 				return;
 			}
 
-			showTechPreview = globalSettingDto.SettingValue == "1";
+			var showTechPreview = globalSettingDto.SettingValue == "1";
 
 			if (showTechPreview)
 			{
@@ -98,11 +97,9 @@ namespace CYLATRO.Wawi.Account
 		{
 			var defaultTimeInMs = 100;
 
-			var currentDurationInMs = 0;
-
 			if (globalSettingDto != null)
 			{
-				if (int.TryParse(s: globalSettingDto.SettingValue, result: out currentDurationInMs))
+				if (int.TryParse(globalSettingDto.SettingValue, out var currentDurationInMs))
 				{
 					defaultTimeInMs = currentDurationInMs;
 				}
